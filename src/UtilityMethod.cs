@@ -207,7 +207,7 @@ namespace ValbeDex.Desktop.Classes
             {
                 // The image is read from the executable's folder. A missing file or a failed set
                 // is logged, not thrown, so callers cannot tell it failed.
-                var img = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\lockscreen.jpg";
+                var img = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath) + "\\lockscreen.jpg";
                 using (FileStream filestream = new FileStream(img.Replace("file:\\", ""), FileMode.Open))
                 {
                     await Windows.System.UserProfile.LockScreen.SetImageStreamAsync(
@@ -227,9 +227,9 @@ namespace ValbeDex.Desktop.Classes
         /// <returns>The full path to <c>app\resources\app.asar</c> next to this executable.</returns>
         static string GetAppAsarPath()
         {
-            // CodeBase is a URI, so GetDirectoryName gives a form starting with file:\. That
-            // prefix is stripped to get a plain disk path.
-            string qqDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+            // CodeBase is a URI; its local path is a plain disk path on every platform, so no
+            // file: prefix is left for the Replace below to strip.
+            string qqDir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath)
                 + "\\app\\resources\\app.asar";
             return qqDir.Replace("file:\\", "");
         }
@@ -422,6 +422,25 @@ namespace ValbeDex.Desktop.Classes
                     qqProcesses[i].Dispose();
                 }
             }
+        }
+
+        /// <summary>The first visible QQ top-level window that is no tool window and is large enough.</summary>
+        private static IntPtr FindQQWindow()
+        {
+            IntPtr found = IntPtr.Zero;
+            User32.EnumWindows((hWnd, lParam) =>
+            {
+                uint processId;
+                User32.GetWindowThreadProcessId(hWnd, out processId);
+                if (User32.IsWindowVisible(hWnd) && IsQQProcessId(processId)
+                    && !IsToolWindow(hWnd) && IsUsableWindow(hWnd))
+                {
+                    found = hWnd;
+                    return false;
+                }
+                return true;
+            }, IntPtr.Zero);
+            return found;
         }
 
         /// <summary>True when the top-level window has WS_EX_TOOLWINDOW.</summary>

@@ -1,0 +1,10 @@
+using System.Runtime.InteropServices;
+
+namespace ValbeDex.Desktop.Classes
+{
+    internal static class Kernel32
+    {
+        [DllImport("kernel32.dll")]
+        public static extern int GetCurrentThreadId();
+    }
+}
