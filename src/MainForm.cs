@@ -16,7 +16,8 @@ namespace ValbeDex.Desktop.Classes
         public MainForm()
         {
             FormBorderStyle = FormBorderStyle.None;
-            WindowState = FormWindowState.Maximized;
+            StartPosition = FormStartPosition.Manual;
+            Bounds = Screen.PrimaryScreen.Bounds;
             Load += MainForm_Load;
             FormClosed += MainForm_FormClosed;
             FrontTimer.Tick += FrontTimer_Tick;
