@@ -11,16 +11,15 @@
 
 int main(int argc, char **argv)
 {
-    char *name = argc > 1 ? argv[1] : "QQ", process_name[16];
+    char *name = argc > 1 ? argv[1] : "QQ";
     char *file = strrchr(argv[0], '/') ? strrchr(argv[0], '/') + 1 : argv[0];
     Display *d = XOpenDisplay(NULL);
     if (!d)
         return 1;
-    strncpy(process_name, file, 15);
-    process_name[15] = 0;
-    if (strchr(process_name, '.'))
-        *strchr(process_name, '.') = 0;
-    prctl(PR_SET_NAME, process_name);
+    /* The extension is cut in argv[0] itself, so that /proc/PID/cmdline shows the name too. */
+    if (strchr(file, '.'))
+        *strchr(file, '.') = 0;
+    prctl(PR_SET_NAME, file);
 
     Window w = XCreateSimpleWindow(d, DefaultRootWindow(d), 0, 0, 800, 600, 0, 0, WhitePixel(d, 0));
     XClassHint hint = { name, name };

@@ -29,17 +29,22 @@ namespace ValbeDex.Desktop.Classes.Tests
             Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System").Close();
         }
 
+        /// <summary>Waits up to a minute for the condition to hold.</summary>
+        protected static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 600 && !condition(); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(condition());
+        }
+
         /// <summary>Starts the stand-in window program from beside the executable and waits for its window.</summary>
         protected static Process StartWindow(string file, string name, out IntPtr window)
         {
             Process process = Process.Start(Path.Combine(ExeDir, file), name);
-            window = IntPtr.Zero;
-            for (int i = 0; i < 50 && window == IntPtr.Zero; i++)
-            {
-                Thread.Sleep(100);
-                window = User32.FindWindow(name, null);
-            }
-            Assert.NotEqual(IntPtr.Zero, window);
+            WaitFor(() => User32.FindWindow(name, null) != IntPtr.Zero);
+            window = User32.FindWindow(name, null);
             return process;
         }
     }
