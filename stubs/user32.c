@@ -161,29 +161,30 @@ int GetWindowLong(Window w, int index)
     return index == -20 && XGetWindowAttributes(X(), w, &a) && a.override_redirect ? 0x80 : 0;
 }
 
+typedef struct { const char *class_name, *window_name; Window found; } FindWindowQuery;
+
+static int find_window_match(Window w, void *param)
+{
+    FindWindowQuery *query = param;
+    XClassHint hint = { NULL, NULL };
+    char *name = NULL;
+    if (XGetClassHint(X(), w, &hint) && hint.res_class && !strcmp(hint.res_class, query->class_name)
+        && (!query->window_name || (XFetchName(X(), w, &name) && !strcmp(name, query->window_name))))
+        query->found = w;
+    if (hint.res_name)
+        XFree(hint.res_name);
+    if (hint.res_class)
+        XFree(hint.res_class);
+    if (name)
+        XFree(name);
+    return !query->found;
+}
+
 Window FindWindow(const char *class_name, const char *window_name)
 {
-    Window root, parent, *children, found = 0;
-    unsigned count;
-    if (!XQueryTree(X(), DefaultRootWindow(X()), &root, &parent, &children, &count))
-        return 0;
-    while (!found && count--) {
-        XClassHint hint = { NULL, NULL };
-        char *name = NULL;
-        if (XGetClassHint(X(), children[count], &hint) && hint.res_class
-            && !strcmp(hint.res_class, class_name)
-            && (!window_name || (XFetchName(X(), children[count], &name) && !strcmp(name, window_name))))
-            found = children[count];
-        if (hint.res_name)
-            XFree(hint.res_name);
-        if (hint.res_class)
-            XFree(hint.res_class);
-        if (name)
-            XFree(name);
-    }
-    if (children)
-        XFree(children);
-    return found;
+    FindWindowQuery query = { class_name, window_name, 0 };
+    EnumWindows(find_window_match, &query);
+    return query.found;
 }
 
 int AttachThreadInput(unsigned attach, unsigned attach_to, int do_attach)
