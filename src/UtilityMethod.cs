@@ -208,7 +208,7 @@ namespace ValbeDex.Desktop.Classes
                 // The image is read from the executable's folder. A missing file or a failed set
                 // is logged, not thrown, so callers cannot tell it failed.
                 var img = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath) + "\\lockscreen.jpg";
-                using (FileStream filestream = new FileStream(img.Replace("file:\\", ""), FileMode.Open))
+                using (FileStream filestream = new FileStream(img, FileMode.Open))
                 {
                     await Windows.System.UserProfile.LockScreen.SetImageStreamAsync(
                         filestream.AsRandomAccessStream());
@@ -227,11 +227,10 @@ namespace ValbeDex.Desktop.Classes
         /// <returns>The full path to <c>app\resources\app.asar</c> next to this executable.</returns>
         static string GetAppAsarPath()
         {
-            // CodeBase is a URI; its local path is a plain disk path on every platform, so no
-            // file: prefix is left for the Replace below to strip.
+            // CodeBase is a URI; its local path is a plain disk path on every platform.
             string qqDir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath)
                 + "\\app\\resources\\app.asar";
-            return qqDir.Replace("file:\\", "");
+            return qqDir;
         }
 
         /// <summary>
