@@ -53,13 +53,20 @@ namespace ValbeDex.Desktop.Classes
             SetRegistryKeyValue("ShowTaskViewButton", Policies_Explorer, RegistryValueKind.DWord); //Exit taskview
 
             //remove the ability to log off or change user...
-            RegistryKey key_CU_Policies_Explorer = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Policies_System, true);
-            // This writes to the machine hive, which needs write access to LocalMachine. It only
-            // adds the value when it is absent, so an existing value is kept.
-            if (key_CU_Policies_Explorer.GetValue("HideFastUserSwitching") == null)
+            RegistryKey key_CU_Policies_Explorer;
+            try
             {
-                key_CU_Policies_Explorer.SetValue("HideFastUserSwitching", 1, RegistryValueKind.DWord);
+                // This writes to the machine hive, which needs write access to LocalMachine; without
+                // it, or without the key, it is skipped. It only adds the value when it is absent,
+                // so an existing value is kept.
+                key_CU_Policies_Explorer = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Policies_System, true);
+                if (key_CU_Policies_Explorer.GetValue("HideFastUserSwitching") == null)
+                {
+                    key_CU_Policies_Explorer.SetValue("HideFastUserSwitching", 1, RegistryValueKind.DWord);
+                }
+                key_CU_Policies_Explorer.Close();
             }
+            catch (Exception) { }
 
             //remove autorun (for security sake)
             key_CU_Policies_Explorer = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Policies_Explorer, true);
@@ -69,6 +76,7 @@ namespace ValbeDex.Desktop.Classes
             }
             // 0xFF sets all drive-type bits, so autorun is off for every drive type.
             key_CU_Policies_Explorer.SetValue("NoDriveTypeAutoRun", 0XFF); //255
+            key_CU_Policies_Explorer.Close();
 
             //Remove default record user key
             var keyGameDVR = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\GameDVR", true);
@@ -77,6 +85,7 @@ namespace ValbeDex.Desktop.Classes
                 keyGameDVR = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\GameDVR");
             }
             keyGameDVR.SetValue("AppCaptureEnabled", 0, RegistryValueKind.DWord);
+            keyGameDVR.Close();
 
             //No text prediction
             var keyInput = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Input\Settings", true);
@@ -86,6 +95,7 @@ namespace ValbeDex.Desktop.Classes
             }
             keyInput.SetValue("EnableHwkbTextPrediction", 0, RegistryValueKind.DWord);
             keyInput.SetValue("EnableHwkbAutocorrection2", 0, RegistryValueKind.DWord);
+            keyInput.Close();
 
             //Keyboard filter
             KeyBoardFilter = new KeyboardFilter();
@@ -109,6 +119,7 @@ namespace ValbeDex.Desktop.Classes
                 RegistryKey key_Policies = key.OpenSubKey(Policies_System);
                 if (key_Policies != null)
                 {
+                    key_Policies.Close();
                     key.DeleteSubKeyTree(Policies_System);
                 }
             }
@@ -119,6 +130,7 @@ namespace ValbeDex.Desktop.Classes
                 RegistryKey key_CU_Policies_Explorer = key.OpenSubKey(Policies_Explorer);
                 if (key_CU_Policies_Explorer != null)
                 {
+                    key_CU_Policies_Explorer.Close();
                     try
                     {
                         key.DeleteSubKeyTree(Policies_Explorer);
@@ -142,6 +154,7 @@ namespace ValbeDex.Desktop.Classes
                     }
                     catch (Exception) { }
                 }
+                key.Close();
             }
             catch (Exception) { }
 
@@ -156,6 +169,7 @@ namespace ValbeDex.Desktop.Classes
                     key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Policies_Explorer);
                 }
                 key.SetValue("NoDriveTypeAutoRun", 0X91);
+                key.Close();
             }
             catch (Exception) { }
 
@@ -168,6 +182,7 @@ namespace ValbeDex.Desktop.Classes
                     key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\GameDVR");
                 }
                 key.SetValue("AppCaptureEnabled", 1, RegistryValueKind.DWord);
+                key.Close();
             }
             catch (Exception) { }
 
@@ -181,6 +196,7 @@ namespace ValbeDex.Desktop.Classes
                 }
                 key.SetValue("EnableHwkbTextPrediction", 1, RegistryValueKind.DWord);
                 key.SetValue("EnableHwkbAutocorrection2", 1, RegistryValueKind.DWord);
+                key.Close();
             }
             catch (Exception) { }
 
@@ -485,6 +501,7 @@ namespace ValbeDex.Desktop.Classes
                     // Both waits are capped at 5 s. A tree that does not exit in time is left to
                     // the name-based kill below.
                     killer?.WaitForExit(5000);
+                    killer?.Dispose();
                     Globals.QQProcess.WaitForExit(5000);
                 }
             }
@@ -502,6 +519,10 @@ namespace ValbeDex.Desktop.Classes
                     p.WaitForExit(3000);
                 }
                 catch (Exception) { }
+                finally
+                {
+                    p.Dispose();
+                }
             }
             Globals.LogDebugMode("UtilityMethod.KillQQProcesses", "END!");
         }

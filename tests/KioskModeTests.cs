@@ -6,7 +6,8 @@ namespace ValbeDex.Desktop.Classes.Tests
     public class KioskModeTests : Sandbox
     {
         const string Policies = @"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Policies\";
-        const string MachineSystem = @"HKEY_LOCAL_MACHINE\Software\Microsoft\Windows\CurrentVersion\Policies\System";
+        const string MachineKey = @"Software\Microsoft\Windows\CurrentVersion\Policies\System";
+        const string MachineSystem = @"HKEY_LOCAL_MACHINE\" + MachineKey;
         const string GameDVR = @"HKEY_CURRENT_USER\SOFTWARE\Microsoft\Windows\CurrentVersion\GameDVR";
         const string Input = @"HKEY_CURRENT_USER\SOFTWARE\Microsoft\Input\Settings";
 
@@ -49,6 +50,25 @@ namespace ValbeDex.Desktop.Classes.Tests
             finally
             {
                 UtilityMethod.DisableKioskMode();
+            }
+        }
+
+        [Fact]
+        public void EnableKioskModeWithoutTheMachineKeyStillLocksTheDesktop()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(MachineKey);
+            try
+            {
+                UtilityMethod.EnableKioskMode();
+                Assert.Equal(0xFF, Registry.GetValue(Policies + "Explorer", "NoDriveTypeAutoRun", null));
+                Assert.Equal(0, Registry.GetValue(Input, "EnableHwkbAutocorrection2", null));
+                Assert.False(TaskbarVisible());
+                Assert.False(KeyPasses(0x5B));
+            }
+            finally
+            {
+                UtilityMethod.DisableKioskMode();
+                Registry.LocalMachine.CreateSubKey(MachineKey).Close();
             }
         }
 
