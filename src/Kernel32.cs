@@ -5,6 +5,6 @@ namespace ValbeDex.Desktop.Classes
     internal static class Kernel32
     {
         [DllImport("kernel32.dll")]
-        public static extern int GetCurrentThreadId();
+        public static extern uint GetCurrentThreadId();
     }
 }

@@ -53,30 +53,30 @@ namespace ValbeDex.Desktop.Classes
             SetRegistryKeyValue("ShowTaskViewButton", Policies_Explorer, RegistryValueKind.DWord); //Exit taskview
 
             //remove the ability to log off or change user...
-            RegistryKey key_CU_Policies_Explorer;
+            RegistryKey key;
             try
             {
                 // This writes to the machine hive, which needs write access to LocalMachine; without
                 // it, or without the key, it is skipped. It only adds the value when it is absent,
                 // so an existing value is kept.
-                key_CU_Policies_Explorer = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Policies_System, true);
-                if (key_CU_Policies_Explorer.GetValue("HideFastUserSwitching") == null)
+                key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Policies_System, true);
+                if (key.GetValue("HideFastUserSwitching") == null)
                 {
-                    key_CU_Policies_Explorer.SetValue("HideFastUserSwitching", 1, RegistryValueKind.DWord);
+                    key.SetValue("HideFastUserSwitching", 1, RegistryValueKind.DWord);
                 }
-                key_CU_Policies_Explorer.Close();
+                key.Close();
             }
             catch (Exception) { }
 
             //remove autorun (for security sake)
-            key_CU_Policies_Explorer = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Policies_Explorer, true);
-            if (key_CU_Policies_Explorer == null)
+            key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Policies_Explorer, true);
+            if (key == null)
             {
-                key_CU_Policies_Explorer = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Policies_Explorer);
+                key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Policies_Explorer);
             }
             // 0xFF sets all drive-type bits, so autorun is off for every drive type.
-            key_CU_Policies_Explorer.SetValue("NoDriveTypeAutoRun", 0XFF); //255
-            key_CU_Policies_Explorer.Close();
+            key.SetValue("NoDriveTypeAutoRun", 0XFF); //255
+            key.Close();
 
             //Remove default record user key
             var keyGameDVR = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\GameDVR", true);
@@ -244,9 +244,8 @@ namespace ValbeDex.Desktop.Classes
         static string GetAppAsarPath()
         {
             // CodeBase is a URI; its local path is a plain disk path on every platform.
-            string qqDir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath)
+            return Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath)
                 + "\\app\\resources\\app.asar";
-            return qqDir;
         }
 
         /// <summary>
@@ -298,7 +297,7 @@ namespace ValbeDex.Desktop.Classes
                 IntPtr activeHwnd = User32.GetForegroundWindow();
                 User32.GetWindowThreadProcessId(activeHwnd, out activeProcessId);
                 // If QQ already owns the foreground, nothing below runs. This also leaves
-                // QuizQQAppWindowHandle unchanged.
+                // QQAppWindowHandle unchanged.
                 if (IsQQProcessId(activeProcessId))
                 {
                     return;
@@ -318,7 +317,7 @@ namespace ValbeDex.Desktop.Classes
 
                 // Thread-input-attachment trick: allows SetForegroundWindow to succeed
                 // even when the calling process does not own the foreground window.
-                uint userTid = (uint)Kernel32.GetCurrentThreadId();
+                uint userTid = Kernel32.GetCurrentThreadId();
                 uint foreProcessId, targetProcessId;
                 // The thread IDs are read after the topmost change, so the attach calls below use
                 // whichever window is in the foreground at this point. This may differ from the
