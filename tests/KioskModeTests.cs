@@ -6,7 +6,6 @@ namespace ValbeDex.Desktop.Classes.Tests
     public class KioskModeTests : Sandbox
     {
         const string Policies = @"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Policies\";
-        const string MachineKey = @"Software\Microsoft\Windows\CurrentVersion\Policies\System";
         const string MachineSystem = @"HKEY_LOCAL_MACHINE\" + MachineKey;
         const string GameDVR = @"HKEY_CURRENT_USER\SOFTWARE\Microsoft\Windows\CurrentVersion\GameDVR";
         const string Input = @"HKEY_CURRENT_USER\SOFTWARE\Microsoft\Input\Settings";

@@ -15,6 +15,8 @@ namespace ValbeDex.Desktop.Classes.Tests
     /// </summary>
     public abstract class Sandbox
     {
+        /// <summary>The machine policy key that Windows always has.</summary>
+        protected const string MachineKey = @"Software\Microsoft\Windows\CurrentVersion\Policies\System";
         protected static readonly string AppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
         protected static readonly string ExeDir = Path.GetDirectoryName(new Uri(typeof(UtilityMethod).Assembly.CodeBase).LocalPath);
 
@@ -26,7 +28,7 @@ namespace ValbeDex.Desktop.Classes.Tests
                 Directory.Delete("/tmp/kiosk-tests", true);
             }
             Directory.CreateDirectory(AppData);
-            Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\System").Close();
+            Registry.LocalMachine.CreateSubKey(MachineKey).Close();
         }
 
         /// <summary>Waits up to a minute for the condition to hold.</summary>
